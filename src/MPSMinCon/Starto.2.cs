@@ -1,0 +1,92 @@
+using MPSMinCon;
+using System.IO;
+using System.Reflection;
+namespace MPSMinCon
+{
+    class Starto
+    {
+        public void AkordimiParametrave(int nrIt)
+        {
+            Rezultati.str = Assembly.GetEntryAssembly().Location;
+            Rezultati.str = Path.GetDirectoryName(Rezultati.str);
+            Rezultati.path = Rezultati.str;
+            Rezultati.path += @"\Result.txt";
+            Rezultati.str1 = Rezultati.str + @"\Instances";
+            string[] instancat = Directory.GetFiles(Rezultati.str1);
+            if (instancat.Length > 0)
+            {
+                Rezultati.MMLib = false;
+                foreach (string s in instancat)
+                {
+                    string DObemInstanca = s;
+                    if (!File.Exists(Rezultati.path))
+                    {
+                        // Create a file to write to. 
+                        using (StreamWriter sw = File.CreateText(Rezultati.path))
+                        {
+                            sw.WriteLine("Instance name: " + Path.GetFileName(s));
+                            sw.WriteLine("----------------------------------------------------------------------------------------------");
+                        }
+                    }
+                    else
+                    {
+                        using (StreamWriter sw = File.AppendText(Rezultati.path))
+                        {
+                            sw.WriteLine("Instance name: " + Path.GetFileName(s));
+                            sw.WriteLine("----------------------------------------------------------------------------------------------");
+                        }
+                    }
+                    string objekti = Path.GetFileNameWithoutExtension(s);
+                    for (int i = 0; i < nrIt; i++)
+                    {
+                        SearchMethod LDO = new SearchMethod();
+                        string imtiazi = objekti + "_" + (i + 1);
+                        LDO.GjejZgjidhje(DObemInstanca, imtiazi);
+                        Rezultati.Over = false;
+                        if (Rezultati.dcTN1 != null) Rezultati.dcTN1.Clear();
+                        if (Rezultati.dcTN2 != null) Rezultati.dcTN2.Clear();
+                        Rezultati.deltaF = int.MaxValue;
+                    }
+                }
+            }
+            else
+            {
+                Rezultati.MMLib = true;
+                Rezultati.str1 = Rezultati.str1 + @"\PSP";
+                instancat = Directory.GetFiles(Rezultati.str1);
+                foreach (string s in instancat)
+                {
+                    string DObemInstanca = s;
+                    if (!File.Exists(Rezultati.path))
+                    {
+                        // Create a file to write to. 
+                        using (StreamWriter sw = File.CreateText(Rezultati.path))
+                        {
+                            sw.WriteLine("Instance name: " + Path.GetFileName(s));
+                            sw.WriteLine("----------------------------------------------------------------------------------------------");
+                        }
+                    }
+                    else
+                    {
+                        using (StreamWriter sw = File.AppendText(Rezultati.path))
+                        {
+                            sw.WriteLine("Instance name: " + Path.GetFileName(s));
+                            sw.WriteLine("----------------------------------------------------------------------------------------------");
+                        }
+                    }
+                    string objekti = Path.GetFileNameWithoutExtension(s);
+                    for (int i = 0; i < nrIt; i++)
+                    {
+                        SearchMethod LDO = new SearchMethod();
+                        string imtiazi = objekti + "_" + (i + 1);
+                        LDO.GjejZgjidhje(DObemInstanca, imtiazi);
+                        Rezultati.Over = false;
+                        if (Rezultati.dcTN1 != null) Rezultati.dcTN1.Clear();
+                        if (Rezultati.dcTN2 != null) Rezultati.dcTN2.Clear();
+                        Rezultati.deltaF = int.MaxValue;
+                    }
+                }
+            }
+        }
+    }
+}
