@@ -104,7 +104,7 @@ namespace MPSMinCon
                         }
 
                         rreshti = file.ReadLine(); // Takes the project data (local resource availablities and project precedence relations)
-                        Projekti tempProj = new Projekti(new System.IO.StreamReader(Rezultati.str + "\\" + rreshti), Rezultati.MMLib);
+                        Projekti tempProj = new Projekti(new System.IO.StreamReader(System.IO.Path.Combine(Rezultati.str, rreshti)), Rezultati.MMLib);
                         ListaProj.Add(tempProj); // adds the current project in the list of projects
                         noActivitiesTotal += tempProj.NoActivities;
                         totalModesPr += tempProj.TotalModes;

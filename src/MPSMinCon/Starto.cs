@@ -59,9 +59,9 @@ namespace MPSMinCon
             }
             if (Rezultati.MMLib)
             {
-                if (Directory.Exists(Rezultati.strMM + "\\pr6"))
+                if (Directory.Exists(Path.Combine(Rezultati.str1, "pr6")))
                 {
-                    var files1 = Directory.GetFiles(Rezultati.strMM + "\\pr6");
+                    var files1 = Directory.GetFiles(Path.Combine(Rezultati.str1, "pr6"));
                     Array.Sort(files1);
                     foreach (string filen in files1)
                     {

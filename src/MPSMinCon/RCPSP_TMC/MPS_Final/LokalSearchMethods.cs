@@ -282,7 +282,7 @@ namespace MPSMinCon
 
             Console.WriteLine("Result: " + Rezultati.deltaF);
 
-            using (StreamWriter outputFile = File.AppendText(Rezultati.str + "\\Result.txt"))
+            using (StreamWriter outputFile = File.AppendText(Path.Combine(Rezultati.str, "Result.txt")))
             {
                 outputFile.Write("{0, -16}", Rezultati.deltaF);
                 outputFile.WriteLine();

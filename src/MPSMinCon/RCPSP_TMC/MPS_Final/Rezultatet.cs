@@ -37,6 +37,10 @@ namespace MPSMinCon
         internal static Dictionary<int, int> dcTN1 = new Dictionary<int, int>(); 
         internal static Dictionary<int, int> dcTN2 = new Dictionary<int, int>();
 
+        internal static Func<StreamReader, int, int> SolveType; //metoda e zgjedhur e zgjidhjes (1 optimale, 2 heuristike)
+        internal static string timeWS; //fleta e kohëve të ekzekutimit
+        internal static int NrRend, nrOptimal, nrFeasible; //numëruesit e instancave pr6
+
         #endregion
 
         #region Metoda për të saktësuar anëtarët tabuja të rasteve perfeksionimit
@@ -249,7 +253,7 @@ namespace MPSMinCon
 
         internal static void ShkruajNeFile(string emrstr)
         {
-            string inpFile = str + "\\" + emrstr + "_SolutionFile.txt";
+            string inpFile = Path.Combine(str, emrstr + "_SolutionFile.txt");
 
             if (File.Exists(inpFile))
                 File.Delete(inpFile);
@@ -266,7 +270,7 @@ namespace MPSMinCon
 
         internal static void ShkruajNeFilePSP(string emrstr)
         {
-            string inpFile = str + "\\" + emrstr + "_SolutionFile.txt";
+            string inpFile = Path.Combine(str, emrstr + "_SolutionFile.txt");
 
             if (File.Exists(inpFile))
                 File.Delete(inpFile);
@@ -301,6 +305,23 @@ namespace MPSMinCon
             }
 
         }
+
+        #endregion
+
+        #region Fleta e kohëve dhe numëruesit
+
+        internal static string RaportTeRegjeve(string fleta)
+        {
+            fleta = fleta ?? Path.Combine(str, "TimeWS.txt");
+            if (!File.Exists(fleta))
+            {
+                using (StreamWriter outputFile = File.CreateText(fleta))
+                    outputFile.WriteLine("{0, -16} {1, -16} {2, -16} {3, -16}", "Instance", "TPD_TMS", "Result", "Seconds");
+            }
+            return fleta;
+        }
+
+        internal static void ShtoNrRend() => NrRend++;
 
         #endregion
 

@@ -3,15 +3,13 @@ using System.IO;
 using System.Reflection;
 namespace MPSMinCon
 {
-    class Starto
+    class Filigrani
     {
-        public void AkordimiParametrave(int nrIt)
+        public void execute(int? nrIt)
         {
-            Rezultati.str = Assembly.GetEntryAssembly().Location;
-            Rezultati.str = Path.GetDirectoryName(Rezultati.str);
             Rezultati.path = Rezultati.str;
-            Rezultati.path += @"\Result.txt";
-            Rezultati.str1 = Rezultati.str + @"\Instances";
+            Rezultati.path = Path.Combine(Rezultati.path, "Result.txt");
+            Rezultati.str1 = Path.Combine(Rezultati.str, "Instances");
             string[] instancat = Directory.GetFiles(Rezultati.str1);
             if (instancat.Length > 0)
             {
@@ -36,12 +34,10 @@ namespace MPSMinCon
                             sw.WriteLine("----------------------------------------------------------------------------------------------");
                         }
                     }
-                    string objekti = Path.GetFileNameWithoutExtension(s);
-                    for (int i = 0; i < nrIt; i++)
+                    for (int i = 0; i < (nrIt ?? 1); i++)
                     {
-                        SearchMethod LDO = new SearchMethod();
-                        string imtiazi = objekti + "_" + (i + 1);
-                        LDO.GjejZgjidhje(DObemInstanca, imtiazi);
+                        using (StreamReader reader = new StreamReader(DObemInstanca))
+                            Rezultati.SolveType(reader, i);
                         Rezultati.Over = false;
                         if (Rezultati.dcTN1 != null) Rezultati.dcTN1.Clear();
                         if (Rezultati.dcTN2 != null) Rezultati.dcTN2.Clear();
@@ -52,7 +48,7 @@ namespace MPSMinCon
             else
             {
                 Rezultati.MMLib = true;
-                Rezultati.str1 = Rezultati.str1 + @"\PSP";
+                Rezultati.str1 = Path.Combine(Rezultati.str1, "PSP");
                 instancat = Directory.GetFiles(Rezultati.str1);
                 foreach (string s in instancat)
                 {
@@ -74,12 +70,10 @@ namespace MPSMinCon
                             sw.WriteLine("----------------------------------------------------------------------------------------------");
                         }
                     }
-                    string objekti = Path.GetFileNameWithoutExtension(s);
-                    for (int i = 0; i < nrIt; i++)
+                    for (int i = 0; i < (nrIt ?? 1); i++)
                     {
-                        SearchMethod LDO = new SearchMethod();
-                        string imtiazi = objekti + "_" + (i + 1);
-                        LDO.GjejZgjidhje(DObemInstanca, imtiazi);
+                        using (StreamReader reader = new StreamReader(DObemInstanca))
+                            Rezultati.SolveType(reader, i);
                         Rezultati.Over = false;
                         if (Rezultati.dcTN1 != null) Rezultati.dcTN1.Clear();
                         if (Rezultati.dcTN2 != null) Rezultati.dcTN2.Clear();
