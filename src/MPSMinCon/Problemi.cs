@@ -251,7 +251,7 @@ namespace MPSMinCon
                 {
                     for (int i = 0; i < globalResources.Length; i++)
                     {
-                        if (globalResources[i] != -1)
+                        if (globalResources[i] > 0)
                             localResources[proj.projectInfo[0], i] = -1; // stores -1 if the resource is global
                     }
                 }

@@ -173,12 +173,13 @@ class Projekti
                         int prIndex = actModRes[1, 0]; // 1 si default
                         for (int index = 1; index < totalModes; index++) // indeksi i modit
                         {
-                            while (actModRes[index, 0] == 0 && index < totalModes)
+                            while (index < totalModes && actModRes[index, 0] == 0)
                             {
                                 actModRes[index, 0] = prIndex;
                                 index++;
                             }
-                            prIndex = actModRes[index, 0];
+                            if (index < totalModes)
+                                prIndex = actModRes[index, 0];
                         }
                         #endregion
                         // 3 rreshta tjere me informacion te renditur
@@ -320,12 +321,13 @@ class Projekti
                         int prIndex = actModRes[1, 0]; // 1 si default
                         for (int index = 1; index < totalModes; index++) // indeksi i modit
                         {
-                            while (actModRes[index, 0] == 0 && index < totalModes)
+                            while (index < totalModes && actModRes[index, 0] == 0)
                             {
                                 actModRes[index, 0] = prIndex;
                                 index++;
                             }
-                            prIndex = actModRes[index, 0];
+                            if (index < totalModes)
+                                prIndex = actModRes[index, 0];
                         }
                         #endregion
                         // 3 rreshta tjere me informacion te renditur

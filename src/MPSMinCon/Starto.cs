@@ -26,6 +26,8 @@ namespace MPSMinCon
                     {
                         Console.WriteLine("Enter file folder directory.");
                         string inputString = Console.ReadLine();
+                        if (inputString == null)
+                            return;
                         if (Directory.GetFiles(inputString).Count() != 0)
                         {
                             Rezultati.str = inputString;

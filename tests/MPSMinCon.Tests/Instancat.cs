@@ -62,14 +62,14 @@ namespace MPSMinCon.Tests
 
         // two projects that share the global renewable R1 (capacity 2); project A's N1 (capacity 1) lets only one
         // of its two chained jobs take the fast mode, and its mode 3 needs R2 = 5 > 2. Optimum: TPD 3, TMS 5.
-        protected void BejInstancenEVogel()
+        protected void BejInstancenEVogel(string burimet = "2 -1 -1")
         {
             Directory.CreateDirectory(Path.Combine(dosja, "Instances"));
             File.WriteAllText(Path.Combine(dosja, "a.mm"), Mm(false, 4, "1 1 1 2\n2 3 1 3\n3 2 1 4\n4 1 0\n",
                 "1 1 0 0 0 0\n2 1 1 1 0 1\n  2 2 1 0 0\n  3 0 1 5 0\n3 1 1 1 0 1\n  2 2 1 0 0\n4 1 0 0 0 0\n", "9 2 1"));
             File.WriteAllText(Path.Combine(dosja, "b.mm"), Mm(false, 3, "1 1 1 2\n2 1 1 3\n3 1 0\n",
                 "1 1 0 0 0 0\n2 1 2 2 2 0\n3 1 0 0 0 0\n", "9 2 1"));
-            File.WriteAllText(Path.Combine(dosja, "Instances", "T.txt"), "2\n0\n2\na.mm\n1\n2\nb.mm\n3\n2 -1 -1\n");
+            File.WriteAllText(Path.Combine(dosja, "Instances", "T.txt"), "2\n0\n2\na.mm\n1\n2\nb.mm\n3\n" + burimet + "\n");
         }
 
         protected static int[] Nr(string rreshti) => Regex.Matches(rreshti, @"-?\d+").Select(m => int.Parse(m.Value)).ToArray();

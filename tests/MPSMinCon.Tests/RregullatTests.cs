@@ -10,10 +10,13 @@ namespace MPSMinCon.Tests
     /// </summary>
     public class RregullatTests : Instancat
     {
-        [Fact]
-        public void ProblemiHeqModinPaKapacitetDheShenjonBurimetGlobale()
+        // a local resource is given as -1 or as 0
+        [Theory]
+        [InlineData("2 -1 -1")]
+        [InlineData("2 0 0")]
+        public void ProblemiHeqModinPaKapacitetDheShenjonBurimetGlobale(string burimet)
         {
-            BejInstancenEVogel();
+            BejInstancenEVogel(burimet);
             Rezultati.str = dosja;
             Problemi problemi;
             using (StreamReader file = new StreamReader(Path.Combine(dosja, "Instances", "T.txt")))

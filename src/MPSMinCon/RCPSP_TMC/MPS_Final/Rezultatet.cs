@@ -26,7 +26,7 @@ namespace MPSMinCon
         internal static bool[][] precRelationsPrPre; //tabelë që ruan relaacionet për çdo pro-vart
         internal static int[] projFill;
         internal static int[] vDct = new int[2];
-        internal static object thisLock = new object(); //objekt për thirjen e trigut IsTD
+        internal static object thisLock = new object(); //objekt për thirjen e trigut IsTD dhe IsT
         internal static int[] VT = new int[6];  //vendi i parë do t'i ruajë aktivitetët e fundit lëvizjt me infeasibilitet.
         
         internal static int AModLen1;  //gjatesia e rransgut të parë të tabelës AModes
@@ -48,7 +48,10 @@ namespace MPSMinCon
         internal static bool IsTD(int acTs, int dimTabu, Dictionary<int, int> dcT)
         {//variabla dcT trajton gatësine e dcT1 nëse dcT ndeshet me një modalitet të nderprerë, respektivisht gatësingë dcT2.
          //variabla dimTable ben dallimin se cila tabelë trajton derisa shkruan aktivitetet e nderpreta të modaliteteve.
-            if (dcT.ContainsKey(acTs))
+            bool ePermban;
+            lock (thisLock)
+                ePermban = dcT.ContainsKey(acTs);
+            if (ePermban)
             {
                 return true;
             }
@@ -92,23 +95,26 @@ namespace MPSMinCon
         internal static bool IsT(int act)
         {//kjo metodë vetëm thirret tek metoda Perturbate dhe ruan aktivitetët e lëvizizur pas mosnjijes së të kushtit të përparimit.
 
-            int tabuLength = VT.Length;
-            for (int i = tabuLength - 2; i >= 0; --i)
+            lock (thisLock)
             {
-                if (act == VT[i])
+                int tabuLength = VT.Length;
+                for (int i = tabuLength - 2; i >= 0; --i)
                 {
-                    for (int j = i + 1; j < tabuLength - 1; j++)
+                    if (act == VT[i])
                     {
-                        VT[j] = VT[j + 1];
+                        for (int j = i + 1; j < tabuLength - 1; j++)
+                        {
+                            VT[j] = VT[j + 1];
+                        }
+                        return true;
                     }
-                    return true;
+                    VT[i + 1] = VT[i];
                 }
-                VT[i + 1] = VT[i];
+
+                VT[0] = act;
+
+                return false;
             }
-
-            VT[0] = act;
-
-            return false;
         }
 
         #endregion
