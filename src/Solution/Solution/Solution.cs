@@ -74,7 +74,7 @@ namespace MPSMinCon
                             vAct[act] = problemiObj.precedenceRelationsPrPre[ki][2];
                             KtheModin(vAct[act], ref amod, ref adur);
                             rendAct[act, 0] = amod; rendAct[act, 1] = adur;
-                            h += h + adur;
+                            h += adur;
                             rendAct[act, 2] = h;
                         
                             act++;
@@ -98,9 +98,9 @@ namespace MPSMinCon
                     }
                     vargu--;
                     // kontrollojme nese eshte fundi i rendit te caktuar prej atyre qe e paraprijne ate dhe rreshtin e renditjes
-                    if (vargu == 0 && ki < problemiObj.projectInfoPr[j,1])
+                    if (vargu == 0 && ki < prkt + problemiObj.projectInfoPr[j,1])
                     {
-                        ki = prkt; vargu = problemiObj.projectInfoPr[j,1]; act = 0;
+                        ki = prkt; vargu = problemiObj.projectInfoPr[j,1]; act = prkt;
                     }
                 }
                 prkt += problemiObj.projectInfoPr[j,1];
