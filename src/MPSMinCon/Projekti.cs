@@ -29,9 +29,9 @@ class Projekti
     internal int[] projectInfo = new int[6];
 
     private int totalModes = 0;
-    public Projekti(StreamReader file1, bool rezultati)
+    public Projekti(StreamReader file1, bool mmLib)
     {
-        if (rezultati)
+        if (mmLib)
             LexoTeDhenatPSP(file1);
         else LexoTeDhenat(file1);
     }
