@@ -1,6 +1,4 @@
-using MPSMinCon;
 using System.IO;
-using System.Reflection;
 namespace MPSMinCon
 {
     class Filigrani

@@ -80,8 +80,7 @@ namespace MPSMinCon
             int miliseconds = Rezultati.nrSec * 1000;
 
             //*****starimi i terminimit
-            var time = new DateTime();
-            time = DateTime.Now;
+            var time = DateTime.Now;
             var timerval = time.AddMilliseconds(miliseconds);
 
             var temp = true;

@@ -188,10 +188,7 @@ namespace MPSMinCon
             actModResPr = new int[totalModesPr, 3 + noResourcesTotal];
 
             int i1 = 0;
-            int it = (ListaProj[0] as Projekti).TotalModes - 1;
             int j1 = 0;
-            int j2 = 0;
-            int nrAct = 0;
             foreach (Projekti proj in ListaProj)
             {
                
@@ -216,7 +213,6 @@ namespace MPSMinCon
                 Rezultati.fillFundProjekteve[proj.projectInfo[0], 0] = i1 - proj.NoActivities;
                 Rezultati.fillFundProjekteve[proj.projectInfo[0], 1] = Rezultati.actThjeshtimi[i1 - 1, 2];
 
-                nrAct++;
                 #endregion
                 #region  Global actModRes matrix. Assigns global and local activity indices
                 for (int i = 0; i < proj.TotalModes; i++)

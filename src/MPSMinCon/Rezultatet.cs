@@ -138,7 +138,7 @@ namespace MPSMinCon
 
         #region Metoda për të kopjuar rezultatet e serisë birrore
 
-        public static void Kopjo(int[,] v1, int[,] v2) => Buffer.BlockCopy(v1, 0, v2, 0, (v1.Length * 4));
+        public static void Kopjo(int[,] v1, int[,] v2) => Buffer.BlockCopy(v1, 0, v2, 0, v1.Length * sizeof(Int32));
 
         #endregion
 

@@ -468,7 +468,7 @@ namespace MPSMinCon
                             int e = vAct[l + 1];
                             vAct[l + 1] = t;
                             t = e;
-                            l++; ;
+                            l++;
                         }
                         if (i > 0)
                             i--;
